@@ -1,0 +1,5 @@
+public static class MapManager
+{
+    public static LatLng OriginCoordinates;
+    public static LatLng DestinationCoordinates;
+}
