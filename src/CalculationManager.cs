@@ -351,7 +351,7 @@ public class CalculationManager : MonoBehaviour
         // Fuel cost is km / efficiency * price, truncated to int. For example, 120000 m / 12 km/l
         // * 1000 per litre gives 10000. An efficiency of 0 or a non-numeric input makes
         // double.Parse or the division fail.
-        int costoTotalCombustible = (int)((MeterToKilometers(distanceOriginDestination) / (double.Parse(ReferenceOf.UserInterfaceManager.GetInputField(TypeOfInput.Rendimiento).InputText.text))) * (double.Parse(ReferenceOf.UserInterfaceManager.GetInputField(TypeOfInput.CostoCombustible).InputText.text)));
+        int costoTotalCombustible = (int)((MeterToKilometers(distanceOriginDestination) / (double.Parse(ReferenceOf.UserInterfaceManager.GetInputField(TypeOfInput.Rendimiento).InputField.text))) * (double.Parse(ReferenceOf.UserInterfaceManager.GetInputField(TypeOfInput.CostoCombustible).InputField.text)));
         int costoTotal = costoTotalCombustible + costoTotalPeajes;
 
         resultado = new Resultados(distanceOriginDestination, costoTotalCombustible, costoTotalPeajes, costoTotal, routeTime);

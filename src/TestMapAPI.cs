@@ -84,6 +84,7 @@ public class TestMapAPI : MonoBehaviour
             
             foreach (var encryptedWaypoint in listOfRouteEncryptedWaypoints)
             {
+                listOfRouteDecryptedWaypoints.AddRange(DecodePolyline.DecodePolylinePoints(encryptedWaypoint));
             }
 
             string pp = string.Empty;
@@ -97,7 +98,7 @@ public class TestMapAPI : MonoBehaviour
 
         var maximumTollDistance = 0.001f;
 
-        // The search starts at 10000. With no waypoints, the log shows 10000 and the point (0, 0).
+        // The search starts at 10000 metres, so a route with no waypoints logs 10000 and the point (0, 0).
         var theSmallest = 10000d;
         var small = new LatLng(0, 0);
         foreach (var decryptedWaypoint in listOfRouteDecryptedWaypoints)
