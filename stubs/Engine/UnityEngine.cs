@@ -28,9 +28,7 @@ namespace UnityEngine
         public T GetComponent<T>() where T : class => gameObject.GetComponent<T>();
     }
 
-    public class Behaviour : Component { }
-
-    public class MonoBehaviour : Behaviour
+    public class MonoBehaviour : Component
     {
         public Coroutine StartCoroutine(IEnumerator routine) => Application.StartCoroutine(routine);
     }
@@ -168,9 +166,8 @@ namespace UnityEngine
     public class Sprite : Object
     {
         public Texture2D texture;
-        public Rect rect;
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) =>
-            new Sprite { texture = texture, rect = rect, name = texture.name };
+            new Sprite { texture = texture, name = texture.name };
     }
     public class Material : Object
     {
@@ -200,7 +197,7 @@ namespace UnityEngine
             return ray.viewport.x >= 0 && ray.viewport.x <= 1 && ray.viewport.y >= 0 && ray.viewport.y <= 1;
         }
     }
-    public class Camera : Behaviour
+    public class Camera : Component
     {
         public int pixelWidth = 1080, pixelHeight = 1920;
         public static Camera main => FindObjectOfType<Camera>();

@@ -22,6 +22,7 @@ public static class StubServer
     {
         var builder = WebApplication.CreateBuilder();
         builder.WebHost.UseUrls(url);
+        builder.Logging.AddFilter("Microsoft.AspNetCore", LogLevel.Warning);
         var app = builder.Build();
         var cache = new ConcurrentDictionary<string, string>();
         var calculos = new ConcurrentDictionary<string, int>();
