@@ -18,7 +18,6 @@ namespace UnityEngine
         public static T FindObjectOfType<T>() where T : class =>
             Application.objects.SelectMany(o => o.components).OfType<T>().FirstOrDefault();
 
-        public override string ToString() => name;
     }
 
     public class Component : Object
