@@ -17,7 +17,6 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : class =>
             Application.objects.SelectMany(o => o.components).OfType<T>().FirstOrDefault();
-
     }
 
     public class Component : Object
