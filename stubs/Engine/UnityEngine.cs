@@ -253,7 +253,6 @@ namespace UnityEngine
         {
             float end = Time.time + seconds;
             while (Time.time < end) Frame();
-            RunUntilIdle();
         }
 
         public static void Quit()
