@@ -41,10 +41,9 @@ public class CalculationManager : MonoBehaviour
     //values
     private const double maximumTollMetersDistance = 50;
     /// <summary>
-    /// Tags must lie within half a metre of a decoded waypoint, far tighter than the 50 metres
-    /// allowed for tolls.
+    /// Tags must lie within 50 metres of a decoded waypoint, as tolls do.
     /// </summary>
-    private const double maximumTagMetersDistance = 0.5;
+    private const double maximumTagMetersDistance = 50;
     /// <summary>
     /// Rough per-axis filter in degrees, applied before the distance check in metres; 0.001 degrees
     /// of latitude is about 111 metres.
@@ -390,11 +389,8 @@ public class CalculationManager : MonoBehaviour
         string destinationLattitudeWithoutDot = Regex.Replace(destination.Latitude.ToString(), "[^0-9]", string.Empty);
         string destinationLongitudeWithoutDot = Regex.Replace(destination.Longitude.ToString(), "[^0-9]", string.Empty);
 
-        //Only to take the first 4 numbers in case theirs more then 4
-        return originLattitudeWithoutDot.Substring(0, (originLattitudeWithoutDot.Length < 4) ? originLattitudeWithoutDot.Length : 4) +
-            originLongitudeWithoutDot.Substring(0, (originLongitudeWithoutDot.Length < 4) ? originLongitudeWithoutDot.Length : 4) +
-            destinationLattitudeWithoutDot.Substring(0, (destinationLattitudeWithoutDot.Length < 4) ? destinationLattitudeWithoutDot.Length : 4) +
-            destinationLongitudeWithoutDot.Substring(0, (destinationLongitudeWithoutDot.Length < 4) ? destinationLongitudeWithoutDot.Length : 4);
+        //All the digits, so that only the same origin and destination share a cached route
+        return originLattitudeWithoutDot + originLongitudeWithoutDot + destinationLattitudeWithoutDot + destinationLongitudeWithoutDot;
     }
     private double MeterToKilometers(double value)
     {

@@ -13,6 +13,8 @@ public class RuleTests : SceneTest
         Assert.Contains("Asking Google for the route", log.ToString());
         Assert.Equal(first.Replace("Calculos disponibles: 4", "Calculos disponibles: 3"), TripAcrossAngostura());
         Assert.Contains("Using cache data from server", log.ToString());
+        // A trip 90 m west of it, out of the toll's reach, gets its own route.
+        Assert.Contains("Peajes: $0", Trip(-33.7953, -70.6799, -33.9953, -70.7799));
     }
 
     [Fact]
@@ -71,9 +73,9 @@ public class RuleTests : SceneTest
     }
 
     [Theory]
-    [InlineData(-70.555, -70.655, true)]
-    [InlineData(-70.55501, -70.65501, false)]  // about a metre off
-    public void TagCountsWithinHalfAMetre(double originLng, double destinationLng, bool counted)
+    [InlineData(-70.5546, -70.6546, true)]   // about 30 m from Costanera Norte PA1
+    [InlineData(-70.5541, -70.6541, false)]  // about 65 m
+    public void TagCountsWithinFiftyMetres(double originLng, double destinationLng, bool counted)
     {
         Assert.Equal(counted, Trip(-33.365, originLng, -33.465, destinationLng).Contains("Marcador: Costanera Norte PA1"));
     }
