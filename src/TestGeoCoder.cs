@@ -53,8 +53,8 @@ public class TestGeoCoder : MonoBehaviour
             placeRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodytestRaw);
             placeRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
             placeRequest.SetRequestHeader("Content-Type", "application/json");
-            placeRequest.SetRequestHeader("X-Algolia-Application-Id", CarreteraAppInfo.AlgoriaApplicationId);
-            placeRequest.SetRequestHeader("X-Algolia-API-Key", CarreteraAppInfo.AlgoriaApiKey);
+            placeRequest.SetRequestHeader("X-Algolia-Application-Id", CarreteraAppInfo.AlgoliaApplicationId);
+            placeRequest.SetRequestHeader("X-Algolia-API-Key", CarreteraAppInfo.AlgoliaApiKey);
 
 
             // Status and body are logged whether or not the request succeeded.
