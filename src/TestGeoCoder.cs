@@ -8,7 +8,7 @@ using UnityEngine.UI;
 public class TestGeoCoder : MonoBehaviour
 {
     public string GoogleKey = "YOUR_GOOGLE_API_KEY";
-    string googleMierda = "https://maps.googleapis.com/maps/api/place/textsearch/json?query=";
+    string googlePlacesTextSearchUrl = "https://maps.googleapis.com/maps/api/place/textsearch/json?query=";
     public InputField Direction;
 
     public void RequestGeocoder()
@@ -49,9 +49,9 @@ public class TestGeoCoder : MonoBehaviour
         // Disposed at the end of the using block, after the response has been logged.
         using (UnityWebRequest placeRequest = new UnityWebRequest("https://places-dsn.algolia.net/1/places/query", "POST"))
         {
-            byte[] bodytestRaw = Encoding.UTF8.GetBytes(query);
-            placeRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodytestRaw);
-            placeRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
+            byte[] bodyRaw = Encoding.UTF8.GetBytes(query);
+            placeRequest.uploadHandler = new UploadHandlerRaw(bodyRaw);
+            placeRequest.downloadHandler = new DownloadHandlerBuffer();
             placeRequest.SetRequestHeader("Content-Type", "application/json");
             placeRequest.SetRequestHeader("X-Algolia-Application-Id", CarreteraAppInfo.AlgoliaApplicationId);
             placeRequest.SetRequestHeader("X-Algolia-API-Key", CarreteraAppInfo.AlgoliaApiKey);
