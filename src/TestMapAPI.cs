@@ -24,7 +24,7 @@ public class TestMapAPI : MonoBehaviour
     public string origin = "-33.043404, -71.605540";
     public string destination1 = "-36.806412, -73.024246";
 
-    private LatLng previussmall = new LatLng(0, 0);
+    private LatLng previousSmall = new LatLng(0, 0);
     // Start is called before the first frame update
     void Start()
     {
@@ -87,11 +87,11 @@ public class TestMapAPI : MonoBehaviour
                 listOfRouteDecryptedWaypoints.AddRange(DecodePolyline.DecodePolylinePoints(encryptedWaypoint));
             }
 
-            string pp = string.Empty;
+            string waypointsText = string.Empty;
 
             foreach (var decryptedWaypoint in listOfRouteDecryptedWaypoints)
             {
-                pp += (decryptedWaypoint.Latitude + ", " + decryptedWaypoint.Longitude + " //");
+                waypointsText += (decryptedWaypoint.Latitude + ", " + decryptedWaypoint.Longitude + " //");
             }
             
         
@@ -116,10 +116,10 @@ public class TestMapAPI : MonoBehaviour
         // HALF is the midpoint of the previous and current nearest points. For example, (-33.0,
         // -71.6) and (-33.2, -71.8) give -33.1, -71.7. On the first run it averages with (0, 0).
         Debug.Log("dist:" + theSmallest +"////" + small.Latitude + "," + small.Longitude +
-                  "/ HALF: " + ((previussmall.Latitude + small.Latitude) / 2) + "," +
-                  ((previussmall.Longitude + small.Longitude) / 2));
+                  "/ HALF: " + ((previousSmall.Latitude + small.Latitude) / 2) + "," +
+                  ((previousSmall.Longitude + small.Longitude) / 2));
         // Kept for the next run's midpoint.
-        previussmall = small;
+        previousSmall = small;
     }
 
     
@@ -131,7 +131,7 @@ public class TestMapAPI : MonoBehaviour
     private double MeterToKilometers(String value)
     {
 
-        if (value.ToString().Length >= 3)
+        if (value.Length >= 3)
         {
             return Math.Round(float.Parse(value) / 1000);
         }
@@ -157,8 +157,8 @@ public class TestMapAPI : MonoBehaviour
     public void CALCULAR()
     {
         Debug.Log("CALCULATE ROUTE");
-        MapManager.OriginCoordinates = new LatLng(-18.316704999999999, -70.311610999999996);
-        MapManager.DestinationCoordinates = new LatLng(-53.784466999999999, -70.975931000000008);
+        MapManager.OriginCoordinates = new LatLng(-18.316705, -70.311611);
+        MapManager.DestinationCoordinates = new LatLng(-53.784467, -70.975931);
         FindObjectOfType<CalculationManager>().StartCalculation();
     }
 
