@@ -49,7 +49,7 @@ public class AddRemoveInput : MonoBehaviour
         }
         else
         {
-            if (int.Parse(rendimiento.text) <= 1)
+            if (int.Parse(rendimiento.text) <= valueToModifyRendimiento)
             {
                 return;
             }
@@ -78,7 +78,7 @@ public class AddRemoveInput : MonoBehaviour
         }
         else
         {
-            if (int.Parse(costo.text) <= 10)
+            if (int.Parse(costo.text) <= valueToModifyCosto)
             {
                 return;
             }
