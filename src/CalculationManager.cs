@@ -92,13 +92,12 @@ public class CalculationManager : MonoBehaviour
         UnityEngine.Debug.Log("Carretera :: Start calculation");
         var queryId = getQueryId(MapManager.OriginCoordinates, MapManager.DestinationCoordinates);
         UnityEngine.Debug.Log("Carretera :: Query ID:" + queryId);
-        string crc = queryId;
         WWWForm queryToServer = new WWWForm();
-        // The key is built again from the same coordinates, so it always matches crc.
+        // The key is built again from the same coordinates, so it always matches queryId.
         queryToServer.AddField("query_id", getQueryId(MapManager.OriginCoordinates, MapManager.DestinationCoordinates));
         queryToServer.AddField("avoid_tools", "1");
-        queryToServer.AddField("crc_content", crc);
-        ReferenceOf.NetworkManager.SendDataServer(queryToServer, ReferenceOf.NetworkManager.ServerUrlCacheSelect, crc, InitialCalculationCallback);
+        queryToServer.AddField("crc_content", queryId);
+        ReferenceOf.NetworkManager.SendDataServer(queryToServer, ReferenceOf.NetworkManager.ServerUrlCacheSelect, queryId, InitialCalculationCallback);
     }
     /// <summary>
     /// An empty reply means a cache miss, so the route is fetched from the directions service.
@@ -192,7 +191,6 @@ public class CalculationManager : MonoBehaviour
             {
                 UnityEngine.Debug.Log("Carretera :: Inserting query to server");
                 var queryId = getQueryId(MapManager.OriginCoordinates, MapManager.DestinationCoordinates);
-                string crc = queryId;
 
                 // googleQuery is overwritten with its encrypted form, and only that form is sent
                 // to the server.
@@ -201,8 +199,8 @@ public class CalculationManager : MonoBehaviour
                 queryToServer.AddField("query_id", getQueryId(MapManager.OriginCoordinates, MapManager.DestinationCoordinates));
                 queryToServer.AddField("avoid_tools", "1");
                 queryToServer.AddField("query", googleQuery);
-                queryToServer.AddField("crc_content", crc);
-                ReferenceOf.NetworkManager.SendDataServer(queryToServer, ReferenceOf.NetworkManager.ServerUrlCacheInsert, crc, null);
+                queryToServer.AddField("crc_content", queryId);
+                ReferenceOf.NetworkManager.SendDataServer(queryToServer, ReferenceOf.NetworkManager.ServerUrlCacheInsert, queryId, null);
             }
 
             routeWaypoints = routeJson.routes.FirstOrDefault().overview_polyline.points;
