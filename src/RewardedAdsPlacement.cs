@@ -30,9 +30,7 @@ public class RewardedAdsPlacement : MonoBehaviour
             yield return null;
         }
 
-        ShowAdPlacementContent ad=null;
-
-        ad = Monetization.GetPlacementContent(placementId) as ShowAdPlacementContent;
+        ShowAdPlacementContent ad = Monetization.GetPlacementContent(placementId) as ShowAdPlacementContent;
 
         if (ad != null)
         {
