@@ -7,7 +7,7 @@ using UnityEngine;
 public class OnlineMapsTextureControl : OnlineMapsControlBase3D
 {
     /// <summary>
-    /// The current instance OnlineMapsTexureControl.
+    /// The current instance of OnlineMapsTextureControl.
     /// </summary>
     public static OnlineMapsTextureControl instance
     {
