@@ -93,8 +93,7 @@ public class CalculationManager : MonoBehaviour
         var queryId = getQueryId(MapManager.OriginCoordinates, MapManager.DestinationCoordinates);
         UnityEngine.Debug.Log("Carretera :: Query ID:" + queryId);
         WWWForm queryToServer = new WWWForm();
-        // The key is built again from the same coordinates, so it always matches queryId.
-        queryToServer.AddField("query_id", getQueryId(MapManager.OriginCoordinates, MapManager.DestinationCoordinates));
+        queryToServer.AddField("query_id", queryId);
         queryToServer.AddField("avoid_tools", "1");
         queryToServer.AddField("crc_content", queryId);
         ReferenceOf.NetworkManager.SendDataServer(queryToServer, ReferenceOf.NetworkManager.ServerUrlCacheSelect, queryId, InitialCalculationCallback);
@@ -196,7 +195,7 @@ public class CalculationManager : MonoBehaviour
                 // to the server.
                 googleQuery = StringCipher.Encrypt(googleQuery, CarreteraAppInfo.EncryptionPassword);
                 WWWForm queryToServer = new WWWForm();
-                queryToServer.AddField("query_id", getQueryId(MapManager.OriginCoordinates, MapManager.DestinationCoordinates));
+                queryToServer.AddField("query_id", queryId);
                 queryToServer.AddField("avoid_tools", "1");
                 queryToServer.AddField("query", googleQuery);
                 queryToServer.AddField("crc_content", queryId);
